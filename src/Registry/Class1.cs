@@ -44,14 +44,14 @@ namespace Registry
 		#endregion
 
 		#region Win32 API		
-		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegOpenKeyEx", SetLastError=true)] 
+		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegOpenKeyEx", SetLastError=true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)] 
 		private extern static int RegOpenKeyEx (  uint  hKey,
 			string lpSubKey,
 			int  ulOptions, 
 			int samDesired,
 			ref uint phkResult);
 
-		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegCreateKeyEx", SetLastError=true)] 
+		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegCreateKeyEx", SetLastError=true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)] 
 		private extern static int RegCreateKeyEx( uint  hkey, 
 			string subkey, 
 			int	Reserved, //ZERO
@@ -62,7 +62,7 @@ namespace Registry
 			ref uint result,
 			ref KeyDisposition disposition );
 
-		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegEnumKeyEx", SetLastError=true)] 
+		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegEnumKeyEx", SetLastError=true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)] 
 		private extern static int RegEnumKeyEx(uint hKey,    
 			int index, 
 			char[] keyName,
@@ -72,7 +72,7 @@ namespace Registry
 			int classLen, //ZERO 
 			int fileTime); //ZERO
 
-		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegEnumValue", SetLastError=true)] 
+		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegEnumValue", SetLastError=true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)] 
 		private extern static int RegEnumValue(uint hKey,    
 			int index, 
 			char[] valueName,
@@ -82,7 +82,7 @@ namespace Registry
 			byte[] data, 
 			int dataLen); //ZERO
 
-		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegQueryInfoKey", SetLastError=true)] 
+		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegQueryInfoKey", SetLastError=true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)] 
 		private extern static int RegQueryInfoKey(uint hKey,
 			char[] lpClass, 
 			ref int lpcbClass, 
@@ -96,7 +96,7 @@ namespace Registry
 			int securityDescriptorZero,
 			int lastWriteTimeZero); 
 
-		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegQueryValueEx", SetLastError=true)] 
+		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegQueryValueEx", SetLastError=true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)] 
 		private extern static int RegQueryValueEx( uint hKey,
 			string lpValueName,
 			int lpReserved, 
@@ -108,7 +108,7 @@ namespace Registry
 		/// Bound to the wide-character entry point, so value data passed here is expected as UTF-16
 		/// bytes.
 		/// </summary>
-		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegSetValueExW", SetLastError=true)] 
+		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegSetValueExW", SetLastError=true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)] 
 		private extern static int RegSetValueEx(uint hKey,
 			string lpValueName,
 			int reserved,
@@ -116,16 +116,16 @@ namespace Registry
 			byte[] data,
 			int len); 
 
-		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegCloseKey", SetLastError=true)]
+		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegCloseKey", SetLastError=true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
 		private extern static int RegCloseKey( uint hKey); 
 
-		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegDeleteKey", SetLastError=true)] 
+		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegDeleteKey", SetLastError=true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)] 
 		private extern static int RegDeleteKey( uint hKey, string keyName); 
 
-		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegDeleteValue", SetLastError=true)] 
+		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegDeleteValue", SetLastError=true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)] 
 		private extern static int RegDeleteValue(uint hKey, string valueName); 
 
-		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegFlushKey", SetLastError=true)] 
+		[System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "RegFlushKey", SetLastError=true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)] 
 		private extern static int RegFlushKey( uint hKey);                      
 		#endregion
 
