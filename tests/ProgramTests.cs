@@ -33,21 +33,27 @@ namespace Tests
 		/// </summary>
 		public Form Window(string title)
 		{
+			return Find(f => f.Text == title);
+		}
+
+		Form Find(Func<Form, bool> which)
+		{
 			for(int i = 0; i < 300; i++, Thread.Sleep(100))
 			{
-				Form form = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.Text == title && f.Visible && !openBefore.Contains(f));
+				Form form = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => which(f) && f.Visible && !openBefore.Contains(f));
 				if(form != null)
 					return form;
 			}
-			throw new TimeoutException(title);
+			throw new TimeoutException("No such window.");
 		}
 
 		/// <summary>
-		/// Answers the error dialog with the button named answer; returns the dialog's message.
+		/// Answers the error dialog, Mono's message box, with the button named answer; returns the
+		/// dialog's message.
 		/// </summary>
 		public string Answer(string answer)
 		{
-			Form dialog = Window("Basic4ppc");
+			Form dialog = Find(f => f.GetType().Name == "MessageBoxForm");
 			Button button = dialog.Controls.OfType<Button>().Single(b => b.Text == answer);
 			On(dialog, () => { button.PerformClick(); return 0; });
 			return (string)dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
