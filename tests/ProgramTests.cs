@@ -124,22 +124,21 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ASavedCityThatIsEmptyOrBeyondTheListShowsTheErrorAndNoWindow()
+		public void ASavedCityBeyondTheListShowsTheErrorAndNoWindow()
 		{
-			foreach(string city in new[] { "", "25" })
-			{
-				RunningProgram program = Start(city);
-				Assert.Contains("__main_app_start", program.Answer("Yes"));
-				Assert.True(program.Ended());
-				Assert.Null(program.Program.mainForm);
-			}
+			RunningProgram program = Start("25");
+			Assert.Contains("__main_app_start", program.Answer("Yes"));
+			Assert.True(program.Ended());
+			Assert.Null(program.Program.mainForm);
 		}
 
 		[Fact]
 		public void SaveStoresTheChosenCityForTheNextStart()
 		{
-			RunningProgram program = Start("3");
+			registry.DeleteValue(Settings, "city");
+			RunningProgram program = new RunningProgram();
 			Form window = program.Window("CRealMeteo");
+			Assert.Equal(-1, RunningProgram.On(window, () => Cities(window).SelectedIndex));
 			RunningProgram.On(window, () => Cities(window).SelectedIndex = 7);
 			RunningProgram.On(window, () => { window.Controls.OfType<CEnhancedButton>().Single().PerformClick(); return 0; });
 			Assert.Equal("7", registry.GetString(Settings, "city"));

@@ -261,10 +261,12 @@ namespace Dbasic
 			__main_registry.RootKey(Registry.Registry.rtLocalMachine);
 	
 			
-			// GetString returns "" for a missing value, which makes Parse throw. A stored index
-			// beyond the list makes the assignment throw. Either way ShowError runs, and because
-			// the throw comes first, the form is not shown.
-			__main_combobox1.SelectedIndex = (int)double.Parse(__main_registry.GetString("Software\\Microsoft\\CHome\\CRealMeteo","city"),cul);
+			// GetString returns "" for a missing value: before the first save no city is selected.
+			// A stored index beyond the list makes the assignment throw; ShowError runs, and
+			// because the throw comes first, the form is not shown.
+			string city = __main_registry.GetString("Software\\Microsoft\\CHome\\CRealMeteo","city");
+			if(city != "")
+				__main_combobox1.SelectedIndex = (int)double.Parse(city,cul);
 			
 				
 			__main_form1.show();
