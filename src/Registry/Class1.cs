@@ -198,9 +198,9 @@ namespace Registry
 						ref created, 
 						ref disposition);
 
-			// On failure this throws before the closes below run, so hKey stays open.
 			if( ret!=(int)0) // ERROR_SUCCESS 
 			{			
+				Close(hKey);
 				throw new System.Runtime.InteropServices.ExternalException("An error occured creating the registry key.");
 			}
 		
@@ -230,14 +230,16 @@ namespace Registry
 
 		#region DeleteSubTree
 		/// <summary>
-		/// Makes the same single RegDeleteKey call as DeleteSubKey, and the result of that call is
-		/// ignored.
+		/// Makes the same single RegDeleteKey call as DeleteSubKey, and throws when that call
+		/// fails.
 		/// </summary>
 		public void DeleteSubKeyTree(string SubKey, string RemoveKey)
 		{
 			uint hKey = this.OpenSubKey(SubKey);
-			RegDeleteKey(hKey, RemoveKey);
+			int result = RegDeleteKey(hKey, RemoveKey);
 			Close(hKey);
+			if(result != (int)0) // ERROR_SUCCESS
+				throw new System.Runtime.InteropServices.ExternalException("An error occured deleting the registry key.");
 		}
 		#endregion
 
@@ -245,8 +247,10 @@ namespace Registry
 		public void DeleteSubKey(string SubKey, string RemoveKey)
 		{
 			uint hKey = this.OpenSubKey(SubKey);
-			RegDeleteKey(hKey, RemoveKey); 
+			int result = RegDeleteKey(hKey, RemoveKey); 
 			Close(hKey);
+			if(result != (int)0) // ERROR_SUCCESS
+				throw new System.Runtime.InteropServices.ExternalException("An error occured deleting the registry key.");
 		}//public void 
 		#endregion
 
@@ -389,14 +393,17 @@ namespace Registry
 				case RegistryValueKind.REG_SZ:                          
 					object gt = System.Text.Encoding.Unicode.GetString(value, 0, dataLength); 
 					// Cuts the string at the first NUL. Registry strings are stored with a
-					// terminator, e.g. "ab" is 6 bytes: a, b, then NUL. If there is no NUL at all,
-					// IndexOf returns -1 and Substring throws.
-					return ((string)gt).Substring(0 , ((string)gt).IndexOf((char)0)); 
+					// terminator, e.g. "ab" is 6 bytes: a, b, then NUL. Text with no NUL is
+					// returned whole.
+					return ((string)gt).Split((char)0)[0]; 
 
 				case RegistryValueKind.REG_MULTI_SZ:                    
 					object s = System.Text.Encoding.Unicode.GetString(value, 0, dataLength); 
 					// The list ends with a double NUL. Text before that point is split on single
-					// NULs, e.g. "a\0b\0\0" gives {"a","b"}.
+					// NULs, e.g. "a\0b\0\0" gives {"a","b"}. An empty list, stored as one NUL
+					// (2 bytes), gives an empty array.
+					if(dataLength <= 2)
+						return new string[0];
 					s = ((string)s).Substring(0 , ((string)s).IndexOf("\0\0")); 
 					return ((string)s).Split(new char[] { (char)0 }); 
 
@@ -532,8 +539,8 @@ namespace Registry
 			uint hKey = this.OpenSubKey(SubKey);
 			int result = RegDeleteValue(hKey, ValueName);
 			Close(hKey); 
-			// Only error 87 is reported, as ArgumentException. Other failures pass silently.
-			if(result == (int)87)//ERROR_INVALID_PARAMETER
+			// Every failure, such as a missing value, is reported as ArgumentException.
+			if(result != (int)0)//ERROR_SUCCESS
 				throw new System.ArgumentException("name is not a valid reference to a value (and throwOnMissingValue is true) or name is null"); 
 
 		}
