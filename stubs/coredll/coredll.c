@@ -7,7 +7,7 @@
        "count"=dword:0000002a         REG_DWORD
        "data"=hex(3):01,02,ff         any other type, as its bytes
    Lines starting with ';' are comments. Key and value names match without regard to case.
-   Handles are 32 bits wide and strings UTF-16, as Class1.cs declares them. */
+   Handles are 32 bits wide and strings UTF-16, as Registry.cs declares them. */
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
