@@ -21,10 +21,10 @@ namespace Registry
 		/// Predefined root handles; pass one of these to RootKey before any other call, because
 		/// m_handle starts at zero.
 		/// </summary>
-		public const uint rtClassesRoot = (uint) 0x80000000;
-		public const uint rtCurrentUser = (uint) 0x80000001;
-		public const uint rtLocalMachine = (uint) 0x80000002;
-		public const uint rtUsers = (uint)0x80000003;
+		public const uint rtClassesRoot = 0x80000000;
+		public const uint rtCurrentUser = 0x80000001;
+		public const uint rtLocalMachine = 0x80000002;
+		public const uint rtUsers = 0x80000003;
 
 		enum RegistryValueKind
 		{
@@ -167,7 +167,7 @@ namespace Registry
 		{
 			int result = RegCloseKey(handle);
 
-			if(result == (int)0)// ERROR_SUCCESS 
+			if(result == 0)// ERROR_SUCCESS 
 				handle = 0;
 					
 			else
@@ -198,7 +198,7 @@ namespace Registry
 						ref created, 
 						ref disposition);
 
-			if( ret!=(int)0) // ERROR_SUCCESS 
+			if( ret!=0) // ERROR_SUCCESS 
 			{			
 				Close(hKey);
 				throw new System.Runtime.InteropServices.ExternalException("An error occured creating the registry key.");
@@ -221,7 +221,7 @@ namespace Registry
 			uint pHandle = 0;
 			int result = RegOpenKeyEx( this.m_handle, name, 0, 0, ref pHandle);
 
-			if(result == (int) 0) // ERROR_SUCCESS
+			if(result == 0) // ERROR_SUCCESS
 				return pHandle;
 			else
 				throw new System.Runtime.InteropServices.ExternalException("An error occured retrieving the registry key"); 
@@ -238,7 +238,7 @@ namespace Registry
 			uint hKey = this.OpenSubKey(SubKey);
 			int result = RegDeleteKey(hKey, RemoveKey);
 			Close(hKey);
-			if(result != (int)0) // ERROR_SUCCESS
+			if(result != 0) // ERROR_SUCCESS
 				throw new System.Runtime.InteropServices.ExternalException("An error occured deleting the registry key.");
 		}
 		#endregion
@@ -249,7 +249,7 @@ namespace Registry
 			uint hKey = this.OpenSubKey(SubKey);
 			int result = RegDeleteKey(hKey, RemoveKey); 
 			Close(hKey);
-			if(result != (int)0) // ERROR_SUCCESS
+			if(result != 0) // ERROR_SUCCESS
 				throw new System.Runtime.InteropServices.ExternalException("An error occured deleting the registry key.");
 		}//public void 
 		#endregion
@@ -303,17 +303,17 @@ namespace Registry
                 
 
 
-				char[] blah = new char[256];
-				int tempInt = blah.Length;
+				char[] className = new char[256];
+				int classNameLen = className.Length;
 
 				// The class-name buffer is required by the signature. Only the subkey count is
 				// used from the results.
-				if (RegQueryInfoKey(hKey, blah, ref tempInt, 
+				if (RegQueryInfoKey(hKey, className, ref classNameLen, 
 					0, out subKeyCount, 
 					out maxSubKeyNameLen, out maxClassNameLen,
 					out valueCount, out maxValueNameLen,
 					out maxValueLen, 
-					0, 0) == (int)0) //ERROR_SUCCESS
+					0, 0) == 0) //ERROR_SUCCESS
 				{
 					Close(hKey); 
 					return subKeyCount;
@@ -376,7 +376,7 @@ namespace Registry
 
 			// Only error 87 is treated as a missing value; any other failure falls through to a
 			// second read.
-			if((int)result==87) //ERROR_INVALID_PARAMETER
+			if(result==87) //ERROR_INVALID_PARAMETER
 			{
 				Close(hKey);
 				return null;
@@ -391,21 +391,21 @@ namespace Registry
 			{                                                            
 				case RegistryValueKind.REG_EXPAND_SZ:                   
 				case RegistryValueKind.REG_SZ:                          
-					object gt = System.Text.Encoding.Unicode.GetString(value, 0, dataLength); 
+					string text = System.Text.Encoding.Unicode.GetString(value, 0, dataLength); 
 					// Cuts the string at the first NUL. Registry strings are stored with a
 					// terminator, e.g. "ab" is 6 bytes: a, b, then NUL. Text with no NUL is
 					// returned whole.
-					return ((string)gt).Split((char)0)[0]; 
+					return text.Split((char)0)[0]; 
 
 				case RegistryValueKind.REG_MULTI_SZ:                    
-					object s = System.Text.Encoding.Unicode.GetString(value, 0, dataLength); 
+					string s = System.Text.Encoding.Unicode.GetString(value, 0, dataLength); 
 					// The list ends with a double NUL. Text before that point is split on single
 					// NULs, e.g. "a\0b\0\0" gives {"a","b"}. An empty list, stored as one NUL
 					// (2 bytes), gives an empty array.
 					if(dataLength <= 2)
 						return new string[0];
-					s = ((string)s).Substring(0 , ((string)s).IndexOf("\0\0")); 
-					return ((string)s).Split(new char[] { (char)0 }); 
+					s = s.Substring(0 , s.IndexOf("\0\0")); 
+					return s.Split(new char[] { (char)0 }); 
 
 				case RegistryValueKind.REG_BINARY:                      
 					return value;                  
@@ -439,7 +439,7 @@ namespace Registry
 			//close Key
 			Close(hKey); 
 
-			if(result != (int)0) // ERROR_SUCCESS
+			if(result != 0) // ERROR_SUCCESS
 				throw new System.ComponentModel.Win32Exception(System.Runtime.InteropServices.Marshal.GetLastWin32Error(), "Error retrieving value type"); 
 			
 
@@ -462,7 +462,7 @@ namespace Registry
 			int result = RegSetValueEx( hKey, ValueName, 0, valueKind, data, dataLen); 
 
 			Close(hKey); 
-			if(result != (int) 0)
+			if(result != 0)
 				throw new System.ComponentModel.Win32Exception(System.Runtime.InteropServices.Marshal.GetLastWin32Error(), "Error writing to the RegistryKey"); 
 		}
 		#endregion
@@ -480,7 +480,7 @@ namespace Registry
 
 			Close(hKey); 
 
-			if(result != (int)0) // ERROR_SUCCESS 
+			if(result != 0) // ERROR_SUCCESS 
 				throw new System.ComponentModel.Win32Exception(System.Runtime.InteropServices.Marshal.GetLastWin32Error(), "Error writing to the RegistryKey"); 
 
 		}
@@ -497,7 +497,7 @@ namespace Registry
 
 			Close(hKey); 
 
-			if(result != (int)0)
+			if(result != 0)
 				throw new System.ComponentModel.Win32Exception(System.Runtime.InteropServices.Marshal.GetLastWin32Error(), "Error writing to the RegistryKey"); 
 		}
 		#endregion
@@ -527,7 +527,7 @@ namespace Registry
 
 			Close(hKey); 
 
-			if(result != (int)0)
+			if(result != 0)
 				throw new System.ComponentModel.Win32Exception(System.Runtime.InteropServices.Marshal.GetLastWin32Error(), "Error writing to the RegistryKey"); 
 		}
 		#endregion
@@ -540,7 +540,7 @@ namespace Registry
 			int result = RegDeleteValue(hKey, ValueName);
 			Close(hKey); 
 			// Every failure, such as a missing value, is reported as ArgumentException.
-			if(result != (int)0)//ERROR_SUCCESS
+			if(result != 0)//ERROR_SUCCESS
 				throw new System.ArgumentException("name is not a valid reference to a value (and throwOnMissingValue is true) or name is null"); 
 
 		}
@@ -596,15 +596,15 @@ namespace Registry
             
 
 
-			char[] blah = new char[256];
-			int tempInt = blah.Length; 
+			char[] className = new char[256];
+			int classNameLen = className.Length; 
 		
-			if (RegQueryInfoKey(hKey, blah, ref tempInt, 
+			if (RegQueryInfoKey(hKey, className, ref classNameLen, 
 				0, out subKeyCount, 
 				out maxSubKeyNameLen, out maxClassNameLen,
 				out valueCount, out maxValueNameLen, 
 				out maxValueLen, 
-				0, 0) == (int)0) //ERROR_SUCCESS
+				0, 0) == 0) //ERROR_SUCCESS
 			{
 				Close(hKey); 
 				return valueCount; 
