@@ -285,11 +285,11 @@ namespace Dbasic
 			string tempcommand = "";
 			try
 			{
-			// Reads the default browser command line and strips its quote characters (char 34),
+			// Reads the default browser command line and strips its quote characters,
 			// then launches it with the page address as the argument.
 			tempcommand = __main_registry.GetString("SOFTWARE\\Microsoft\\Shell\\Rai\\:DEFBROWSER","1");
 				
-			this.Other.Shell(tempcommand.Replace(((char)34).ToString(cul),""),"http://ppc.example"); 
+			this.Other.Shell(tempcommand.Replace("\"",""),"http://ppc.example"); 
 			return "";}
 			catch(Exception _e)
 			{
